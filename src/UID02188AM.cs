@@ -811,6 +811,7 @@ namespace Ixlelin.UserPanel
 
             objCondition = _Retrieve.NewCondition();
             objCondition.Equals("PMR_NO", _Entity.PMR_NO);
+            _DataPermission.TABLE_NAME = "ZUPMRTBM";
             // UpdateCondition narrows the lookup to rows the user may change. A row that exists
             // but is outside those rights gives DataNotFd, the same as a row that is absent.
             _DataPermission.UpdateCondition(objCondition);
