@@ -47,6 +47,8 @@ namespace Ixlelin.UserPanel
             // Do lookup Before call servo
             if (cDefined_Code == "LOOKUP")
             {
+                this.objWebLookup.Text = ZZGeneral.XRequest("Txt_Quick_Lookup");
+                this.objWebOption.Text = ZZGeneral.XRequest("Txt_Quick_Field");
                 // A blank option stores the typed text as both the lookup and the column value;
                 // any other option keeps the option text as the column.
                 if (this.objWebOption.Text != "") // lookup per column
@@ -68,6 +70,7 @@ namespace Ixlelin.UserPanel
                     _UID02188AV.ZZPanels["UID02188A", "lookup"] = this.objWebLookup.Text;
                     _UID02188AV.ZZPanels["UID02188A", "column"] = this.objWebLookup.Text;
                 }
+                _XEventArgs.Data[_UID02188AV.ZZPanels["UID02188A", "column"]] = _UID02188AV.ZZPanels["UID02188A", "lookup"];
             }
             else
             if (cDefined_Code == "PICKUP")

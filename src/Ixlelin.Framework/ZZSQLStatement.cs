@@ -23,6 +23,22 @@ namespace Ixlelin.Framework
             if (rows.Count == 0) throw new LogisticException(code, "DataNotFd", code);
             oZZQLite = new ZZQLite(Trans, rows[0]["SELECT_LIST"], rows[0]["FROM_CLAUSE"], rows[0]["ORDER_BY"], Restrict);
         }
+
+        /// <summary>
+        /// The rows of the stored query code, with no where clause and no limit.
+        /// </summary>
+        internal static QueryRows Rows(StreamContext trans, string code, out ZZQLite query)
+        {
+            ZZSQLStatement statement = new ZZSQLStatement();
+            statement.Trans = trans;
+            statement.Process(code);
+            query = statement.oZZQLite;
+            query.Make();
+            QueryRows rows = new QueryRows(trans);
+            rows.CommandText = query.SQLStatement;
+            rows.Open();
+            return rows;
+        }
     }
 
     /// <summary>

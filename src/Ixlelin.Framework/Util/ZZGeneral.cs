@@ -33,7 +33,11 @@ namespace Ixlelin.Framework.Util
         /// </summary>
         public static string DbName()
         {
-            string name = ConfigurationManager.AppSettings["DbName"];
+            string name = null;
+            // Outside a hosted application (a request made under the test runner) the web
+            // configuration cannot be opened; the default path holds then.
+            try { name = ConfigurationManager.AppSettings["DbName"]; }
+            catch (Exception) { }
             if (string.IsNullOrEmpty(name)) name = "App_Data/ixlelin.db";
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
         }
