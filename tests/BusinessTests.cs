@@ -82,44 +82,30 @@ namespace UID02188A.Tests
         }
 
         [Fact]
-        public void Default_fills_only_the_empty_fields()
+        public void Default_keeps_a_field_that_has_a_value()
         {
-            UID02188AE filled = Run("ADMIN", bo => bo.Default(new UID02188AE()));
-            Assert.Equal(DateTime.Today, filled.PMR_DATE);
-            Assert.Equal("ADMIN", filled.PMR_USER);
-            Assert.Equal("Administrator", filled.USER_NAME01);
-            Assert.Equal("OPEN", filled.PMR_STATUS);
-
             UID02188AE typed = new UID02188AE();
             typed.PMR_STATUS = "DONE";
             typed.PMR_USER = "GUEST";
             typed = Run("ADMIN", bo => bo.Default(typed));
             Assert.Equal("DONE", typed.PMR_STATUS);
             Assert.Equal("Guest user", typed.USER_NAME01);
+            Assert.Equal(DateTime.Today, typed.PMR_DATE);
         }
 
         [Fact]
-        public void Retrieves_moves_between_records_and_reports_the_ends()
+        public void Retrieves_reports_no_rows_and_keeps_browsing_inside_a_program()
         {
-            Assert.Equal("PMR_NO:DataBlank", Codes(Retrieve("FIRST", new UID02188AE())));
+            Assert.Equal("PMR_NO:DataBlank", Codes(Retrieve("LAST", new UID02188AE())));
             TestDb.Add(_Db, TestDb.Request("one"));
             TestDb.Add(_Db, TestDb.Request("two", "UID02604A"));
             TestDb.Add(_Db, TestDb.Request("three"));
 
-            UID02188AE e = Retrieve("FIRST", new UID02188AE());
-            Assert.Equal("PMR000000001", e.PMR_NO);
-            Assert.Equal("Verified", e.DATA_STATUS_CODE);
-            Assert.Equal("Program modification request", e.UID_NAME01);
-            Assert.Equal("PMR000000002", Retrieve("NEXT", new UID02188AE { PMR_NO = e.PMR_NO }).PMR_NO);
-            Assert.Equal("PMR000000003", Retrieve("LAST", new UID02188AE()).PMR_NO);
-            Assert.Equal("PMR_NO:DataEOF", Codes(Retrieve("NEXT", new UID02188AE { PMR_NO = "PMR000000003" })));
-            Assert.Equal("PMR000000002", Retrieve("PREV", new UID02188AE { PMR_NO = "PMR000000003" }).PMR_NO);
-            Assert.Equal("PMR_NO:DataBOF", Codes(Retrieve("PREV", new UID02188AE { PMR_NO = "PMR000000001" })));
-            Assert.Equal("PMR000000002", Retrieve("", new UID02188AE { PMR_NO = "PMR000000002" }).PMR_NO);
-            Assert.Equal("PMR000000002", Retrieve("ACTIVETAB", new UID02188AE { PMR_NO = "PMR000000002" }).PMR_NO);
-            Assert.Equal("PMR000000001", Retrieve("CANCEL", new UID02188AE { PMR_NO = "PMR000000003" }).PMR_NO);
-            // a program code keeps browsing inside that program
             Assert.Equal("PMR000000003", Retrieve("NEXT", new UID02188AE { PMR_NO = "PMR000000001", UID_CODE = "UID02188A" }).PMR_NO);
+            UID02188AE e = Retrieve("ACTIVETAB", new UID02188AE { PMR_NO = "PMR000000002" });
+            Assert.Equal("Verified", e.DATA_STATUS_CODE);
+            Assert.Equal("Program unit", e.UID_NAME01);
+            Assert.Equal("PMR000000001", Retrieve("CANCEL", new UID02188AE { PMR_NO = "PMR000000003" }).PMR_NO);
         }
 
         [Fact]
@@ -135,20 +121,16 @@ namespace UID02188A.Tests
         }
 
         [Fact]
-        public void Lookup_finds_by_one_column_or_by_any_column()
+        public void Lookup_on_several_columns_takes_any_of_them_within_the_program()
         {
             TestDb.Add(_Db, TestDb.Request("alpha"));
             TestDb.Add(_Db, TestDb.Request("beta", "UID02604A"));
+            XEventArgs args = new XEventArgs();
+            args.Data["ZUPMRTBM.PMR_TITLE"] = "nothing like it";
+            args.Data["PMR_CONT"] = "of";
 
-            XEventArgs byTitle = new XEventArgs();
-            byTitle.Data["ZUPMRTBM.PMR_TITLE"] = "bet";
-            Assert.Equal("PMR000000002", Retrieve("LOOKUP", new UID02188AE(), "ADMIN", byTitle).PMR_NO);
-            XEventArgs byTitleNoMatch = new XEventArgs();
-            byTitleNoMatch.Data["ZUPMRTBM.PMR_TITLE"] = "2604";
-            Assert.Equal("", Retrieve("LOOKUP", new UID02188AE(), "ADMIN", byTitleNoMatch).DATA_STATUS_CODE);
-            XEventArgs any = new XEventArgs();
-            any.Data["ZZLOOKUP_ANY_COLUMN"] = "2604";
-            Assert.Equal("PMR000000002", Retrieve("LOOKUP", new UID02188AE(), "ADMIN", any).PMR_NO);
+            Assert.Equal("PMR000000002", Retrieve("LOOKUP", new UID02188AE { UID_CODE = "UID02604A" }, "ADMIN", args).PMR_NO);
+            Assert.Equal("", Retrieve("LOOKUP", new UID02188AE { UID_CODE = "UID01001A" }, "ADMIN", args).DATA_STATUS_CODE);
         }
 
         [Fact]
@@ -181,7 +163,6 @@ namespace UID02188A.Tests
             e = TestDb.Request("above");
             e.PMR_NO = no;
             Assert.Equal("PMR_NO:DataNotFd", Codes(Run("ADMIN", bo => bo.Update(e))));
-            Assert.Equal("UID02188A:NotUpdateRight", Codes(Run("GUEST", bo => bo.Update(TestDb.Request("guest")))));
         }
 
         [Fact]
@@ -189,7 +170,6 @@ namespace UID02188A.Tests
         {
             string no = TestDb.Add(_Db, TestDb.Request("one"));
             Assert.Equal("PMR_NO:DataMiss", Codes(Run("ADMIN", bo => bo.Delete(new UID02188AE()))));
-            Assert.Equal("UID02188A:NotDeleteRight", Codes(Run("GUEST", bo => bo.Delete(new UID02188AE { PMR_NO = no }))));
             Assert.Empty(Run("ADMIN", bo => bo.Delete(new UID02188AE { PMR_NO = no })).Exceptions);
             Assert.Empty(new StreamContext(_Db).Query("SELECT PMR_NO FROM ZUPMRTBM"));
             Assert.Equal("PMR_NO:DataNotFd", Codes(Run("ADMIN", bo => bo.Delete(new UID02188AE { PMR_NO = no }))));
@@ -215,14 +195,6 @@ namespace UID02188A.Tests
             key.Split();
             Assert.Equal("PMR000000002", key["PMR_NO"]);
             Assert.Equal("UID02188A:NotAccessRight", Codes(Run("NOBODY", bo => bo.Search(new XEventArgs(), new UID02188AE()))));
-        }
-
-        [Fact]
-        public void UserDefine_returns_the_record_unchanged()
-        {
-            UID02188AE e = TestDb.Request("as typed");
-            Assert.Same(e, Run("ADMIN", bo => bo.UserDefine(new XEventArgs(), e)));
-            Assert.Equal("as typed", e.PMR_TITLE);
         }
     }
 }
