@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -36,22 +37,27 @@ namespace UID02188A.Tests
         /// </summary>
         public static string Event(string shown, string args, string status, params string[] fields)
         {
-            var posted = Regex.Matches(shown, "<input type=\"(?:hidden|text|date|search)\" name=\"([^\"]+)\"(?: id=\"[^\"]+\")? value=\"([^\"]*)\"")
-                .Cast<Match>().Select(m => m.Groups[1].Value + "=" + HttpUtility.HtmlDecode(m.Groups[2].Value))
-                .Concat(Regex.Matches(shown, "<textarea name=\"([^\"]+)\"[^>]*>([^<]*)</textarea>").Cast<Match>()
-                    .Select(m => m.Groups[1].Value + "=" + HttpUtility.HtmlDecode(m.Groups[2].Value)))
-                .Concat(Regex.Matches(shown, "<select name=\"([^\"]+)\".*?(?:<option value=\"([^\"]*)\" selected>.*?)?</select>").Cast<Match>()
-                    .Select(m => m.Groups[1].Value + "=" + HttpUtility.HtmlDecode(m.Groups[2].Value)))
+            var posted = Fields(shown).Select(f => f.Key + "=" + f.Value)
                 .Where(p => !fields.Any(f => f.StartsWith(p.Substring(0, p.IndexOf('=') + 1))) && !p.StartsWith("ZZEvent"));
             return Page(posted.Concat(fields).Concat(new[] { "ZZEventArgs=" + args, "ZZEventStatus=" + status }).ToArray());
         }
 
+        /// <summary>
+        /// The name and value of each input, text area and choice (its selected value) of the page.
+        /// </summary>
+        private static IEnumerable<KeyValuePair<string, string>> Fields(string html)
+        {
+            return new[] {
+                "<input type=\"(?:hidden|text|date|search)\" name=\"([^\"]+)\"(?: id=\"[^\"]+\")? value=\"([^\"]*)\"",
+                "<textarea name=\"([^\"]+)\"[^>]*>([^<]*)</textarea>",
+                "<select name=\"([^\"]+)\".*?(?:<option value=\"([^\"]*)\" selected>.*?)?</select>" }
+                .SelectMany(pattern => Regex.Matches(html, pattern).Cast<Match>())
+                .Select(m => new KeyValuePair<string, string>(m.Groups[1].Value, HttpUtility.HtmlDecode(m.Groups[2].Value)));
+        }
+
         public static string Value(string html, string name)
         {
-            Match m = Regex.Match(html, "name=\"" + name + "\"(?: id=\"[^\"]+\")? value=\"([^\"]*)\"");
-            if (!m.Success) m = Regex.Match(html, "<textarea name=\"" + name + "\"[^>]*>([^<]*)<");
-            if (!m.Success) m = Regex.Match(html, "<select name=\"" + name + "\".*?(?:<option value=\"([^\"]*)\" selected>.*?)?</select>");
-            return HttpUtility.HtmlDecode(m.Groups[1].Value);
+            return Fields(html).FirstOrDefault(f => f.Key == name).Value ?? "";
         }
 
         private static string Open(string block = "DEMO-ADMIN")

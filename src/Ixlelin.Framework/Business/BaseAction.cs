@@ -47,11 +47,12 @@ namespace Ixlelin.Framework.Business
             XLiveManagement live = XLiveManagement.getInstance();
             live.DbName = ZZGeneral.DbName();
             if (live.ZZLOGON_ID(ZZGeneral.XRequest("ZZLiveBlock")) == "") return row;
+            string value = ZZGeneral.XRequest("ZZVALUE");
             ZZQLite query;
             QueryRows rows = ZZSQLStatement.Rows(new StreamContext(live.DbName), ZZGeneral.XRequest("ZZUGET"), out query);
             for (; !rows.EOF; rows.MoveNext())
             {
-                if (Convert.ToString(rows[0]) != ZZGeneral.XRequest("ZZVALUE")) continue;
+                if (Convert.ToString(rows[0]) != value) continue;
                 for (int i = 0; i < query.AttributeMappings.Count; i++)
                     row[query.AttributeMappings[i].Name] = Convert.ToString(rows[i]);
                 break;

@@ -51,7 +51,7 @@ namespace Ixlelin.Framework.UI
         internal void Write(TextWriter output, Window window)
         {
             if (STATUS_CODE == "HIDDEN")
-                output.Write("<input type=\"hidden\" name=\"" + Window.H(Name) + "\" value=\"" + Window.H(Value()) + "\">");
+                output.Write(Window.Hidden(Name, Value()));
             else
                 Render(output, window);
         }
@@ -144,7 +144,7 @@ namespace Ixlelin.Framework.UI
     {
         protected override void Render(TextWriter output, Window window)
         {
-            output.Write("<input type=\"hidden\" name=\"" + Window.H(Name) + "\" value=\"" + Window.H(Text) + "\">");
+            output.Write(Window.Hidden(Name, Text));
         }
     }
 

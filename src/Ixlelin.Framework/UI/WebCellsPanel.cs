@@ -37,7 +37,7 @@ namespace Ixlelin.Framework.UI
         internal void Render(TextWriter output, Window window)
         {
             int page = VIEW_STATUS.getInteger("PAGE");
-            output.Write("<input type=\"hidden\" name=\"" + Window.H(Name) + "_PAGE\" value=\"" + page + "\">\n");
+            output.Write(Window.Hidden(Name + "_PAGE", page.ToString()) + "\n");
             ZZDocsPermission docs = new ZZDocsPermission();
             docs.Trans = Trans;
             if (!IsRender || !docs.AccessRight(UID_CODE, window.LOGON_ID, "ACCESS")) return;

@@ -102,6 +102,11 @@ namespace Ixlelin.Framework.UI
             return HttpUtility.HtmlEncode(text ?? "");
         }
 
+        internal static string Hidden(string name, string value)
+        {
+            return "<input type=\"hidden\" name=\"" + H(name) + "\" value=\"" + H(value) + "\">";
+        }
+
         /// <summary>
         /// A JavaScript (and JSON) string literal of text.
         /// </summary>
@@ -126,10 +131,10 @@ namespace Ixlelin.Framework.UI
             get { return VIEW_STATUS_CODE == "" ? "VIEW" : VIEW_STATUS_CODE; }
         }
 
-        internal string LOGON_ID
-        {
-            get { return XLiveManagement.getInstance().ZZLOGON_ID(ZZLiveBlock); }
-        }
+        /// <summary>
+        /// The signed-in user of ZZLiveBlock, found once in OnInit.
+        /// </summary>
+        internal string LOGON_ID { get; private set; } = "";
 
         public void AddPanels(WebPanels panels) { _Panels = panels; }
         public void AddLookUp(WebLookup lookup) { _Lookups.Add(lookup); }
@@ -143,6 +148,7 @@ namespace Ixlelin.Framework.UI
         public void OnInit(HttpContext context)
         {
             _Action = context.Request.FilePath;
+            LOGON_ID = XLiveManagement.getInstance().ZZLOGON_ID(ZZLiveBlock);
             Captions.DbName = DbName;
             Captions.LoadCaption();
             foreach (AComponent c in _Forms.SelectMany(f => f.Objects))
@@ -171,7 +177,7 @@ namespace Ixlelin.Framework.UI
                 "</title>\n<script>\nvar ZZDepends = {" + string.Join(",", depends.Select(d => Js(d.Key) + ":" + Js(d.Value))) + "};\n" + Script +
                 "</script></head>\n<body>\n<form id=\"ZZForm\" method=\"post\" action=\"" + H(_Action) + "\">\n");
             foreach (var status in WindowsStatus)
-                output.Write("<input type=\"hidden\" name=\"" + H(status.Key) + "\" value=\"" + H(status.Value) + "\">\n");
+                output.Write(Hidden(status.Key, status.Value) + "\n");
             output.Write("<ul class=\"ZZMessages\">");
             foreach (LogisticException ex in Exceptions)
                 output.Write("<li>" + H(Captions.Caption(UID_CODE, "lbl_" + ex.Name) + " " + Captions.Caption(UID_CODE, ex.Logistic) + " " + ex.Refx) + "</li>");
