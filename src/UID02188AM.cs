@@ -289,7 +289,7 @@ namespace Ixlelin.UserPanel
 
             QueryRows objRows = new QueryRows(Trans);
             objRows.CommandText = objSQL.SQLStatement;
-            objRows.Top = 10;
+            objRows.Top = objSQLStatement.Restrict;
             objRows.Open();
 
             // 칼럼 정보 만들기 과정...
@@ -473,6 +473,7 @@ namespace Ixlelin.UserPanel
 
             // Data-permission limits are added after the move conditions and before the UID_CODE
             // filter. All of them end up on the same condition.
+            _DataPermission.TABLE_NAME = "ZUPMRTBM";
             _DataPermission.AccessCondition(objCondition);
 
             // When UID_CODE is set, browsing stays inside that code's records.
@@ -962,6 +963,7 @@ namespace Ixlelin.UserPanel
             objCondition.Equals("PMR_NO", _Entity.PMR_NO);
             // As with update, a row the user may not delete is reported as DataNotFd, not as a
             // rights error.
+            _DataPermission.TABLE_NAME = "ZUPMRTBM";
             _DataPermission.DeleteCondition(objCondition);
 
             EntityObject oEntity = Trans.RetrieveEntity(_Retrieve);

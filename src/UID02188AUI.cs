@@ -289,7 +289,7 @@ namespace Ixlelin.UserPanel
 			}
 			catch (LogisticException ex)
 			{
-                // Only LogisticException is shown to the user; other exceptions are only traced.
+                // A LogisticException is shown as it is; any other one is shown as SystemError below.
                 _UID02188AV.Exceptions.Add(ex);
                 ZZTrace.Error (ZFILE_NAME,ex);
 				// A failing rollback is caught so it cannot hide the first error or skip Close.
@@ -304,6 +304,7 @@ namespace Ixlelin.UserPanel
 			}
 			catch (Exception ex)
 			{
+                _UID02188AV.Exceptions.Add(new LogisticException("UID02188A", "SystemError", ex.Message));
                 ZZTrace.Error (ZFILE_NAME,ex);
 				try 
 				{

@@ -364,7 +364,7 @@ namespace Ixlelin.UserPanel
             {
                 objWebOption.Add("ZZLOOKUP_ANY_COLUMN", _Captions.Caption(UID_CODE, "lbl_ZZLOOKUP_ANY_COLUMN"));
                 objWebOption.STATUS_CODE = "HIDDEN";
-                objWebOption.VIEW_STAGEU_CODE = "HIDDEN";
+                objWebOption.VIEW_STATUS_CODE = "HIDDEN";
             }
             // Option keys are table-qualified column names (ZUPMRTBM.column), with one entry per
             // searchable field.
@@ -455,7 +455,7 @@ namespace Ixlelin.UserPanel
             objZUPMRTBM_UID_CODEBrw.ACTIVE_FIELD = "ZUPRGHDM.UID_CODE";
             objZUPMRTBM_UID_CODE.OnBlurEvents = "RefreshData('UGET0048A','XREF','Txt_ZUPMRTBM_UID_CODE');";
 
-            objZUPMRTBM_UID_CODE.OnBlurEvents = "RefreshData('UGET0052A','VIEW','Txt_ZUPMRTBM_UID_CODE');";
+            objZUPMRTBM_UID_CODE.OnBlurEvents = "RefreshData('UGET0048A','VIEW','Txt_ZUPMRTBM_UID_CODE');";
             objZUPMRTBM_UID_CODE.UGET_CODE = "UGET0048A";
             objVARIABLE_UID_NAME01.Name = "Txt_VARIABLE_UID_NAME01";
             objVARIABLE_UID_NAME01.OnBlurEvents = "";

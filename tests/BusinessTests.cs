@@ -138,6 +138,9 @@ namespace UID02188A.Tests
         {
             TestDb.Add(_Db, TestDb.Request("one"));
             StreamContext db = new StreamContext(_Db);
+            db.Execute("INSERT INTO ZZDATARIGHT (TABLE_NAME, LOGON_ID, SECURITY_CODE1) VALUES ('ZNUSERTM', 'ADMIN', 'HQ')");
+            XEventArgs args = new XEventArgs { UDEF_CODE = "FIRST" };
+            Assert.Empty(Run("ADMIN", bo => bo.Retrieves(args, bo.Retrieves(args, new UID02188AE()))).Exceptions);
             db.Execute("UPDATE ZUPMRTBM SET ZSECURITY_CODE1 = 'HQ'");
             db.Execute("UPDATE ZZDATARIGHT SET SECURITY_CODE1 = 'BRANCH'");
 
@@ -170,7 +173,9 @@ namespace UID02188A.Tests
         {
             string no = TestDb.Add(_Db, TestDb.Request("one"));
             Assert.Equal("PMR_NO:DataMiss", Codes(Run("ADMIN", bo => bo.Delete(new UID02188AE()))));
-            Assert.Empty(Run("ADMIN", bo => bo.Delete(new UID02188AE { PMR_NO = no })).Exceptions);
+            // the move before it looks the user up under the user table's rights
+            new StreamContext(_Db).Execute("INSERT INTO ZZDATARIGHT (TABLE_NAME, LOGON_ID, SECURITY_CODE1) VALUES ('ZNUSERTM', 'ADMIN', 'HQ')");
+            Assert.Empty(Run("ADMIN", bo => bo.Delete(bo.Retrieves(new XEventArgs { UDEF_CODE = "FIRST" }, new UID02188AE()))).Exceptions);
             Assert.Empty(new StreamContext(_Db).Query("SELECT PMR_NO FROM ZUPMRTBM"));
             Assert.Equal("PMR_NO:DataNotFd", Codes(Run("ADMIN", bo => bo.Delete(new UID02188AE { PMR_NO = no }))));
         }
@@ -179,14 +184,15 @@ namespace UID02188A.Tests
         public void Search_gives_the_list_with_keys_that_pickup_decodes()
         {
             TestDb.Add(_Db, TestDb.Request("alpha"));
-            TestDb.Add(_Db, TestDb.Request("beta"));
+            for (int i = 0; i < 11; i++) TestDb.Add(_Db, TestDb.Request("beta"));
             XEventArgs args = new XEventArgs();
+            args.Top = 11;
             args.Data["ColumnName1"] = "PMR_TITLE";
             args.Data["Value1"] = "bet";
 
             Wxf grid = Run("ADMIN", bo => bo.Search(args, new UID02188AE())).Wxf;
             Assert.Equal("PMR_NO", grid.Columns[0].Name);
-            Assert.Single(grid.Rows);
+            Assert.Equal(11, grid.Rows.Count);
             Assert.Equal("beta", grid.Rows[0]["PMR_TITLE"]);
             Spliter key = new Spliter(grid.PK_DATAS[0]);
             key.Separator = '|';

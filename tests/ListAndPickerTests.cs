@@ -61,8 +61,8 @@ namespace UID02188A.Tests
         public void A_code_query_answers_the_first_row_whose_key_equals_the_value()
         {
             Assert.Equal("{\"UID_CODE\":\"UID02604A\",\"ABBR_NAME\":\"Program unit\"}",
-                PageTests.Page("ZZUGET=UGET0052A", "ZZVALUE=UID02604A", "ZZLiveBlock=DEMO-ADMIN"));
-            Assert.Equal("{}", PageTests.Page("ZZUGET=UGET0052A", "ZZVALUE=UID0260", "ZZLiveBlock=DEMO-ADMIN"));
+                PageTests.Page("ZZUGET=UGET0048A", "ZZVALUE=UID02604A", "ZZLiveBlock=DEMO-ADMIN"));
+            Assert.Equal("{}", PageTests.Page("ZZUGET=UGET0048A", "ZZVALUE=UID0260", "ZZLiveBlock=DEMO-ADMIN"));
             Assert.Equal("{}", PageTests.Page("ZZUGET=UGET0051A", "ZZVALUE=ADMIN", "ZZLiveBlock=NOBODY"));
         }
 
@@ -73,7 +73,8 @@ namespace UID02188A.Tests
 
             Assert.Contains("list=\"Txt_ZUPMRTBM_UID_CODE_list\"><datalist id=\"Txt_ZUPMRTBM_UID_CODE_list\"><option value=\"UID01001A\"><option value=\"UID02188A\"><option value=\"UID02604A\"></datalist>", form);
             Assert.Contains("<datalist id=\"Txt_ZUPMRTBM_PMR_USER_list\"><option value=\"ADMIN\"><option value=\"DEV01\"><option value=\"GUEST\"></datalist>", form);
-            Assert.Contains("var ZZDepends = {\"UGET0051A\":{\"USER_NAME01\":\"Txt_VARIABLE_USER_NAME01\"},\"UGET0052A\":{\"ABBR_NAME\":\"Txt_VARIABLE_UID_NAME01\"}};", form);
+            Assert.Contains("onblur=\"RefreshData(&#39;UGET0048A&#39;", form);
+            Assert.Contains("var ZZDepends = {\"UGET0048A\":{\"ABBR_NAME\":\"Txt_VARIABLE_UID_NAME01\"},\"UGET0051A\":{\"USER_NAME01\":\"Txt_VARIABLE_USER_NAME01\"}};", form);
         }
     }
 }

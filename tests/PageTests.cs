@@ -116,6 +116,12 @@ namespace UID02188A.Tests
             Assert.Contains("<li>Program was not found NOPROG</li>", refused);
             Assert.Equal("typed", Value(refused, "Txt_ZUPMRTBM_PMR_RMKS"));
             Assert.Equal("ADDNEW", Value(refused, "ZZVIEW_STATUS_CODE"));
+
+            new StreamContext(_Db).Execute("CREATE TRIGGER T BEFORE INSERT ON ZUPMRTBM BEGIN SELECT RAISE(ABORT, 'disk full'); END");
+            refused = Event(refused, "SAVE", "VIEW", "Txt_ZUPMRTBM_PMR_TITLE=t", "Txt_ZUPMRTBM_PMR_CONT=c", "Txt_ZUPMRTBM_UID_CODE=UID02188A");
+            Assert.Matches("<li>Program modification request failed: [^<]*disk full</li>", refused);
+            Assert.Equal("ADDNEW", Value(refused, "ZZVIEW_STATUS_CODE"));
+            Assert.Equal("0", new StreamContext(_Db).Query("SELECT LAST_NO FROM ZZKEYLIB")[0]["LAST_NO"]);
         }
 
         [Fact]

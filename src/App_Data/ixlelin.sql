@@ -41,7 +41,6 @@ INSERT INTO ZZSETTING VALUES ('ZZLOOKUP_ANY_COLUMN', '', 'YES'), ('ZZOrderByAsc'
 INSERT INTO ZZQUERY VALUES
   ('QID02188A', 'ZUPMRTBM.PMR_NO, ZUPMRTBM.PMR_DATE, ZUPMRTBM.UID_CODE, ZUPMRTBM.PMR_TITLE, ZUPMRTBM.PMR_USER, ZUPMRTBM.PMR_STATUS', 'ZUPMRTBM', 'ZUPMRTBM.PMR_NO'),
   ('UGET0048A', 'ZUPRGHDM.UID_CODE, ZUPRGHDM.ABBR_NAME', 'ZUPRGHDM', 'ZUPRGHDM.UID_CODE'),
-  ('UGET0052A', 'ZUPRGHDM.UID_CODE, ZUPRGHDM.ABBR_NAME', 'ZUPRGHDM', 'ZUPRGHDM.UID_CODE'),
   ('UGET0051A', 'ZNUSERTM.LOGON_ID, ZNUSERTM.USER_NAME01', 'ZNUSERTM', 'ZNUSERTM.LOGON_ID');
 INSERT INTO ZZOPTION VALUES
   ('UID02188A', 'OPT_PMR_TAG', 1, '', 'lbl_OPT_NONE'), ('UID02188A', 'OPT_PMR_TAG', 2, 'BUG', 'lbl_OPT_BUG'),
@@ -59,7 +58,7 @@ INSERT INTO ZZTOOLBAR VALUES
   ('BASIC', 'BASIC', 7, 'lbl_BTN_DELETE', 'DELETE', 'VIEW', 'VIEW'),
   ('BASIC', 'BASIC', 8, 'lbl_BTN_SAVE', 'SAVE', 'VIEW', 'ADDNEW,UPDATE'),
   ('BASIC', 'BASIC', 9, 'lbl_BTN_CANCEL', 'RETRIEVE;CANCEL', 'VIEW', 'ADDNEW,UPDATE');
-INSERT INTO ZZDEPEND VALUES ('UID02188A', 'UGET0052A', 'ABBR_NAME', 'Txt_VARIABLE_UID_NAME01'),
+INSERT INTO ZZDEPEND VALUES ('UID02188A', 'UGET0048A', 'ABBR_NAME', 'Txt_VARIABLE_UID_NAME01'),
   ('UID02188A', 'UGET0051A', 'USER_NAME01', 'Txt_VARIABLE_USER_NAME01');
 INSERT INTO ZZCAPTION VALUES
   ('UID02188A', 'lbl_UID02188A', 'Program modification request'),
@@ -83,6 +82,7 @@ INSERT INTO ZZCAPTION VALUES
   ('', 'DataEOF', 'is the last record'), ('', 'DataBOF', 'is the first record'), ('', 'DataBlank', 'has no records'),
   ('', 'NotAccessRight', 'may not be opened by you'), ('', 'NotAddnewRight', 'may not be added by you'),
   ('', 'NotUpdateRight', 'may not be changed by you'), ('', 'NotDeleteRight', 'may not be deleted by you'),
+  ('', 'SystemError', 'failed:'),
   ('', 'lbl_BTN_FIRST', 'First'), ('', 'lbl_BTN_PREV', 'Prev'), ('', 'lbl_BTN_NEXT', 'Next'), ('', 'lbl_BTN_LAST', 'Last'),
   ('', 'lbl_BTN_NEW', 'New'), ('', 'lbl_BTN_EDIT', 'Edit'), ('', 'lbl_BTN_DELETE', 'Delete'),
   ('', 'lbl_BTN_SAVE', 'Save'), ('', 'lbl_BTN_CANCEL', 'Cancel'),

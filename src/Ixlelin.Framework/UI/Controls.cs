@@ -164,7 +164,6 @@ namespace Ixlelin.Framework.UI
     {
         public List<KeyValuePair<string, string>> Option { get; set; } = new List<KeyValuePair<string, string>>();
         public string VIEW_STATUS_CODE { get; set; } = "";
-        public string VIEW_STAGEU_CODE { get; set; } = "";
 
         public void Add(string key, string caption)
         {
