@@ -8,8 +8,6 @@ namespace Ixlelin.UserPanel
         private const string ZFILE_NAME = "UID02188AM";
         private const string IXLELIN_EDITION = "MIN";    
 
-        private CriteriaRetrieve objRetrieveEntity;
-        private System.Collections.Generic.List<EntityObject> objEntityContainer;
         private Condition objCondition;
 
         public UID02188AM()
@@ -284,8 +282,7 @@ namespace Ixlelin.UserPanel
             // objSQL right after it.
             objSQL.Make();
 
-            int intRows = 0;
-            int intTopRow = 0;
+            int intColumn = 0;
 
             QueryRows objRows = new QueryRows(Trans);
             objRows.CommandText = objSQL.SQLStatement;
@@ -318,12 +315,12 @@ namespace Ixlelin.UserPanel
                 PK_DATA = "";
 
                 oWxf.AddNew();
-                // intRows is the column position inside the current row, not a row counter. It
-                // goes back to zero for each row.
-                intRows = 0;
+                // intColumn is the column position inside the current row. It goes back to zero
+                // for each row.
+                intColumn = 0;
                 foreach (AttributeMapping objMap in objSQL.AttributeMappings)
                 {
-                    object obj = objRows[intRows];
+                    object obj = objRows[intColumn];
                     oWxf[objMap.Name] = obj;
 
                     // Get Primary key...
@@ -339,7 +336,7 @@ namespace Ixlelin.UserPanel
                         PK_DATA += Ixlelin.Framework.Util.ZZGeneral.Base64Encoder(objMap.ColumnName + "=" + obj);
                     }
 
-                    intRows++;
+                    intColumn++;
                 }
 
                 // Update commits the row to the grid only after PK_DATA is set; setting it after
@@ -520,7 +517,7 @@ namespace Ixlelin.UserPanel
             {
                 // Only the first row is used. Top and the sort order above decide which record
                 // that is.
-                Ixlelin.Entity.ZUPMRTBMEntity obj = (Ixlelin.Entity.ZUPMRTBMEntity)_Container[0];
+                Ixlelin.Entity.ZUPMRTBMEntity obj = _Container[0];
                 // This turns on the shared debug log flag for everything that runs after it.
                 ZZTrace.IXLELIN_DEBUG_LOG = true;
 
