@@ -43,7 +43,7 @@ namespace Ixlelin.UserPanel
 		{
 			_XEventArgs.UDEF_CODE = cDefined_Code; 
 			UID02188AE  _UID02188AE = _UID02188AV.Entity;
-            Spliter mrs;
+            Spliter objSpliter;
             // Do lookup Before call servo
             if (cDefined_Code == "LOOKUP")
             {
@@ -77,12 +77,12 @@ namespace Ixlelin.UserPanel
             {
                 // ZZEventOpts holds pairs such as "PMR_NO=..." split on '|' and '='; each part is
                 // Base64-decoded first, matching the encoding of PK_DATA.
-                mrs = new Spliter(_UID02188AV.ZZEventOpts);
-                mrs.Separator = '|';
-                mrs.Separatorb = '=';
-                mrs.DecodeBase64 = true;
-                mrs.Split();
-                _UID02188AE.PMR_NO = mrs["PMR_NO"];
+                objSpliter = new Spliter(_UID02188AV.ZZEventOpts);
+                objSpliter.Separator = '|';
+                objSpliter.Separatorb = '=';
+                objSpliter.DecodeBase64 = true;
+                objSpliter.Split();
+                _UID02188AE.PMR_NO = objSpliter["PMR_NO"];
             }
             else 
             if (cDefined_Code == "ACTIVETAB") // get the pages values
@@ -330,7 +330,6 @@ namespace Ixlelin.UserPanel
 		public override void OnInit(HttpContext objHttpContext)
 		{
             _UID02188AV.OnInit(objHttpContext);
-            base.DbName = _UID02188AV.DbName; 
             base.DbName = _UID02188AV.DbName;
 			base.ZZEventArgs = _UID02188AV.ZZEventArgs; 
 			base.ZZVIEW_STATUS_CODE = _UID02188AV.ZZVIEW_STATUS_CODE; 
