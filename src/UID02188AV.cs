@@ -453,7 +453,6 @@ namespace Ixlelin.UserPanel
             objZUPMRTBM_UID_CODEBrw.UGET_CODE = "UGET0048A";
             objZUPMRTBM_UID_CODEBrw.Data_Viewer = "";
             objZUPMRTBM_UID_CODEBrw.ACTIVE_FIELD = "ZUPRGHDM.UID_CODE";
-            objZUPMRTBM_UID_CODE.OnBlurEvents = "RefreshData('UGET0048A','XREF','Txt_ZUPMRTBM_UID_CODE');";
 
             objZUPMRTBM_UID_CODE.OnBlurEvents = "RefreshData('UGET0048A','VIEW','Txt_ZUPMRTBM_UID_CODE');";
             objZUPMRTBM_UID_CODE.UGET_CODE = "UGET0048A";
@@ -537,7 +536,6 @@ namespace Ixlelin.UserPanel
             objZUPMRTBM_PMR_USERBrw.UGET_CODE = "UGET0051A";
             objZUPMRTBM_PMR_USERBrw.Data_Viewer = "";
             objZUPMRTBM_PMR_USERBrw.ACTIVE_FIELD = "ZNUSERTM.LOGON_ID";
-            objZUPMRTBM_PMR_USER.OnBlurEvents = "RefreshData('UGET0051A','XREF','Txt_ZUPMRTBM_PMR_USER');";
 
             objZUPMRTBM_PMR_USER.OnBlurEvents = "RefreshData('UGET0051A','VIEW','Txt_ZUPMRTBM_PMR_USER');";
             objZUPMRTBM_PMR_USER.UGET_CODE = "UGET0051A";
@@ -735,7 +733,6 @@ namespace Ixlelin.UserPanel
             // This caption is added for every user, outside the access check, and always carries
             // the fixed form code UID02188A.
             oXForm.AuthObject(objZUPMRTBM_XUID_CODE);
-            _Captions.Caption(UID_CODE, "lbl_XUID_CODE");
             // Dependencies are attached once every fixed and custom field is on the form. The form
             // is handed to the window only after that.
             xDepend.Process();
